@@ -27,6 +27,7 @@ public class MenuScript : MonoBehaviour {
 			PlayerPrefs.SetInt ("SoundsOn", 1);
 		}
 		soundsOn = 1 == PlayerPrefs.GetInt ("SoundsOn", 1);
+		SetSoundButton ();
 		PlayerPrefs.SetInt ("AdsInit", 0);
 		// The source property looks the component up on every use, so it has to be added before
 		// the clip is set.
