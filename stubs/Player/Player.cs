@@ -12,7 +12,11 @@ public static class Player
 {
     public static void Start()
     {
-        PlayerLoop.buildScene = Scenes.Build;
+        if (PlayerLoop.buildScene == null)
+        {
+            PlayerLoop.buildScene = Scenes.Build;
+            Scenes.RegisterResources();
+        }
         Load("MainMenu");
     }
 
@@ -22,8 +26,8 @@ public static class Player
         Run();
     }
 
-    /// <summary>About a second of frames.</summary>
-    public static void Run(int frames = 60)
+    /// <summary>About a second of frames: enough for a star to show after an answer.</summary>
+    public static void Run(int frames = 75)
     {
         for (var i = 0; i < frames; i++)
         {
@@ -39,6 +43,20 @@ public static class Player
         button?.onClick.Invoke();
         Run();
         return button != null;
+    }
+
+    /// <summary>
+    /// Presses on the board cell at column1, row1, drags to column2, row2, holds and releases.
+    /// </summary>
+    public static void Swipe(int column1, int row1, int column2, int row2)
+    {
+        Input.mousePosition = new Vector3(column1, -row1);
+        Input.mouseHeld = true;
+        Run(2);
+        Input.mousePosition = new Vector3(column2, -row2);
+        Run(90);
+        Input.mouseHeld = false;
+        Run();
     }
 
     /// <summary>The phone's Back button: Escape.</summary>
@@ -69,6 +87,11 @@ public static class Player
             lines.Add(indent + "popup " + gameObject.name);
             indent += "  ";
         }
+        if (gameObject.GetComponent<TouchInput>() != null)
+        {
+            Board(gameObject, lines);
+            return;
+        }
         if (button != null)
         {
             var label = gameObject.GetComponentsInChildren<Text>().FirstOrDefault(t => t.enabled);
@@ -87,6 +110,10 @@ public static class Player
             {
                 line += " (off)";
             }
+            if (gameObject.GetComponent<Animation>()?.playing != null)
+            {
+                line += " ~" + gameObject.GetComponent<Animation>().playing;
+            }
             lines.Add(line);
             return;
         }
@@ -101,6 +128,32 @@ public static class Player
         foreach (var child in gameObject.transform.children.Where(c => c.gameObject.activeSelf))
         {
             Describe(child.gameObject, lines, indent);
+        }
+    }
+
+    /// <summary>
+    /// The board as a grid: letters shown, # for hidden tiles; then the tutorial's objects.
+    /// </summary>
+    private static void Board(GameObject quiz, List<string> lines)
+    {
+        var cells = new Dictionary<(int, int), string>();
+        foreach (var tile in quiz.GetComponentsInChildren<WordTile>())
+        {
+            var cell = ((int)Math.Round(tile.transform.position.x), (int)Math.Round(-tile.transform.position.y));
+            if (!cells.ContainsKey(cell) || tile.isEnabled)
+            {
+                cells[cell] = tile.isEnabled ? tile.letter : "#";
+            }
+        }
+        int columns = cells.Keys.Max(c => c.Item1) + 1, rows = cells.Keys.Max(c => c.Item2) + 1;
+        lines.Add("   " + string.Concat(Enumerable.Range(0, columns).Select(c => c % 10 + " ")));
+        for (var row = 0; row < rows; row++)
+        {
+            lines.Add(row.ToString().PadLeft(2) + " " + string.Concat(Enumerable.Range(0, columns).Select(c => (cells.TryGetValue((c, row), out var s) ? s : ".") + " ")));
+        }
+        foreach (var child in quiz.transform.children.Select(c => c.gameObject).Where(g => g.activeSelf && g.GetComponent<Word>() == null && g.GetComponent<Rigidbody2D>() == null))
+        {
+            lines.Add(child.name + " " + child.GetComponent<TextMesh>()?.text + " " + child.GetComponent<Animation>()?.playing);
         }
     }
 
@@ -120,13 +173,18 @@ public static class Player
                     Console.WriteLine("no button " + words[1] + " to click");
                 }
             }
+            else if (words.Length == 5 && words[0] == "swipe" && words.Skip(1).All(w => int.TryParse(w, out _)))
+            {
+                var cell = words.Skip(1).Select(int.Parse).ToArray();
+                Swipe(cell[0], cell[1], cell[2], cell[3]);
+            }
             else if (words.Length == 1 && words[0] == "back")
             {
                 Back();
             }
             else
             {
-                Console.WriteLine("commands: click NAME | back");
+                Console.WriteLine("commands: click NAME | swipe C1 R1 C2 R2 | back");
                 continue;
             }
             Console.WriteLine(Screen());

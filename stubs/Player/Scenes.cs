@@ -1,6 +1,7 @@
 // Stand-in for the game's Unity scene files: builds, in code, the objects of each scene with the
 // project's own scripts and the references they read, popups inactive, each button wired to what
 // the scene would call and given its ClickSound. Art and sounds are named blank placeholders.
+using System.IO;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -20,7 +21,28 @@ public static class Scenes
             case "QuizMenu":
                 QuizMenu();
                 break;
+            case "GameScene":
+                GameScene();
+                break;
         }
+    }
+
+    /// <summary>
+    /// The puzzles, built from their files, and blank placeholders for the tutorial's objects.
+    /// </summary>
+    public static void RegisterResources()
+    {
+        foreach (var file in Directory.GetFiles(Path.Combine(System.AppContext.BaseDirectory, "Resources", "Quizzes")))
+        {
+            Resources.Register("Quizzes/" + Path.GetFileNameWithoutExtension(file), QuizBuilder.Build(File.ReadAllText(file)));
+        }
+        var cursor = new GameObject("Cursor");
+        cursor.AddComponent<Animation>();
+        Resources.Register("ForTutorial/Cursor", cursor);
+        Resources.Register("ForTutorial/ForegroundForTutorial", new GameObject("ForegroundForTutorial"));
+        var tutorialText = new GameObject("TutorialText");
+        tutorialText.AddComponent<TextMesh>();
+        Resources.Register("ForTutorial/TutorialText", tutorialText);
     }
 
     private static void MainMenu()
@@ -88,6 +110,62 @@ public static class Scenes
         menu.totalStars = Label("TotalStars", canvas.transform, "0");
         MakeButton("Back", canvas.transform, "Volver", menu.OnBackClick);
         menu.popUpMessage = PopUp("LockedMessage", canvas.transform, false, "Este crucigrama está bloqueado", ("LockedOK", menu.PopUpButtonClick));
+    }
+
+    private static void GameScene()
+    {
+        var controller = Make("GameController", null).AddComponent<GameController>();
+        controller.source = controller.gameObject.AddComponent<AudioSource>();
+        controller.complete = Clip("Complete");
+        controller.info = Clip("Info");
+
+        controller.normalCanvas = Make("NormalCanvas", null);
+        var normal = controller.normalCanvas.AddComponent<NormalScreenController>();
+        normal.title = Label("Title", normal.transform, "Crucigrama ");
+        var back = MakeButton("Back", normal.transform, "Volver", controller.OnBackPressed);
+        back.onClick.AddListener(normal.OnBackButtonClick);
+        controller.stars = Make("Stars", normal.transform).AddComponent<SetStars>();
+        controller.stars.stars = Images("Star", controller.stars.transform, 3);
+
+        controller.answerCanvas = Make("AnswerCanvas", null, false);
+        var answer = controller.answerCanvas.AddComponent<AnswerScreenController>();
+        answer.source = answer.gameObject.AddComponent<AudioSource>();
+        answer.correct = Clip("Correct");
+        answer.error = Clip("Error");
+        answer.stateColors = new[] { Color.white, new Color(1f, 1f, 0.6f), new Color(0.6f, 1f, 0.6f) };
+        answer.title = Label("Title", answer.transform, "Crucigrama ");
+        answer.questionText = Label("Question", answer.transform, "");
+        answer.answerButtons = new GameObject[8];
+        answer.sound = new AudioClip[8];
+        for (var i = 0; i < 8; i++)
+        {
+            var slot = MakeButton("Slot" + (i + 1), answer.transform, "", null);
+            slot.gameObject.AddComponent<Animation>();
+            slot.onClick.AddListener(() => answer.OnAnswerButtonPress(slot.gameObject));
+            answer.answerButtons[i] = slot.gameObject;
+            answer.sound[i] = Clip("Key" + (i + 1));
+        }
+        answer.letterButtons = new GameObject[14];
+        for (var i = 0; i < 14; i++)
+        {
+            var letter = MakeButton("Letter" + (i + 1), answer.transform, "", null);
+            letter.onClick.AddListener(() => answer.OnLetterButtonPress(letter.gameObject));
+            answer.letterButtons[i] = letter.gameObject;
+        }
+        var help = MakeButton("Help", answer.transform, "Ayuda", answer.OnHelpButtonClick);
+        help.gameObject.AddComponent<Animation>();
+        answer.helpButton = help.gameObject;
+        answer.helpCount = Label("HelpCount", answer.transform, "");
+        MakeButton("Share", answer.transform, "Compartir", answer.OnShareClick);
+        MakeButton("Back", answer.transform, "Volver", answer.OnBackButtonClick);
+
+        var popUps = Make("PopUps", null).transform;
+        controller.goodJobMessage = PopUp("GoodJobMessage", popUps, false, "¡Buen trabajo!", ("GoodJobOK", controller.OnGoodJobMessageClick));
+        controller.watchAdMessage = PopUp("WatchAdMessage", popUps, false, "¿Ver un vídeo para ganar ayudas?",
+            ("AdYes", controller.OnWatchAdMessageYesClick), ("AdNo", controller.OnWatchAdMessageNoClick));
+        controller.noVideoMessage = PopUp("NoVideoMessage", popUps, false, "No hay vídeos disponibles", ("NoVideoOK", controller.OnNoVideoMessageClick));
+        controller.popUpInfo = PopUp("InfoMessage", popUps, true, "¡Has desbloqueado el siguiente crucigrama!", ("InfoOK", null));
+        controller.popUpInfo.GetComponentInChildren<Button>().onClick.AddListener(() => controller.popUpInfo.SetActive(false));
     }
 
     private static GameObject Make(string name, Transform parent, bool active = true)
