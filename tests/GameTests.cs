@@ -275,4 +275,19 @@ public class GameTests
         Assert.Same(sol[0], casa[2].sharesInfoWith);
         Assert.Same(casa[2], sol[0].sharesInfoWith);
     }
+
+    [Fact]
+    public void EveryPuzzleTheMenusOfferIsBuiltWithOneLetterOnEachSharedCell()
+    {
+        for (var group = 1; group <= 12; group++)
+        {
+            for (var quiz = 1; quiz <= 9; quiz++)
+            {
+                var puzzle = (GameObject)Resources.Load("Quizzes/QuizG" + group + "Q" + quiz);
+                Assert.All(puzzle.GetComponentsInChildren<Word>(), w => Assert.InRange(w.answer.Length, 2, 8));
+                var cells = puzzle.GetComponentsInChildren<WordTile>().GroupBy(t => (t.transform.position.x, t.transform.position.y));
+                Assert.All(cells, cell => Assert.Single(cell.Select(t => t.letter).Distinct()));
+            }
+        }
+    }
 }
