@@ -164,8 +164,8 @@ public static class Scenes
         controller.watchAdMessage = PopUp("WatchAdMessage", popUps, false, "¿Ver un vídeo para ganar ayudas?",
             ("AdYes", controller.OnWatchAdMessageYesClick), ("AdNo", controller.OnWatchAdMessageNoClick));
         controller.noVideoMessage = PopUp("NoVideoMessage", popUps, false, "No hay vídeos disponibles", ("NoVideoOK", controller.OnNoVideoMessageClick));
-        controller.popUpInfo = PopUp("InfoMessage", popUps, true, "¡Has desbloqueado el siguiente crucigrama!", ("InfoOK", null));
-        controller.popUpInfo.GetComponentInChildren<Button>().onClick.AddListener(() => controller.popUpInfo.SetActive(false));
+        controller.popUpInfo = PopUp("InfoMessage", popUps, true, "¡Has desbloqueado el siguiente crucigrama!",
+            ("InfoOK", () => controller.popUpInfo.SetActive(false)));
     }
 
     private static GameObject Make(string name, Transform parent, bool active = true)
