@@ -249,9 +249,9 @@ public class GameController : MonoBehaviour {
     {
         goodJobMessage.SetActive(false);
 
-        OnBackPressed();
-
         ShowInterstitial();
+
+        OnBackPressed();
 
         SceneManager.LoadScene("QuizMenu");
     }
@@ -372,10 +372,12 @@ public class GameController : MonoBehaviour {
 
         // Shows one interstitial midway through puzzles of 10 or more words. It fires when the
         // completed count equals half the words (integer division, so 11 words gives 5) and the
-        // previous check was not already at half. A new interstitial is requested afterwards.
+        // previous check was not already at half. The shown interstitial is destroyed and a new one
+        // is requested afterwards.
         if (words.Length >= 10 && wordCompleted == words.Length / 2 && previousDifference != words.Length / 2)
         {
             ShowInterstitial();
+            interstitial.Destroy();
             RequestInterstitial();
         }
 

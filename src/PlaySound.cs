@@ -6,7 +6,9 @@ public class PlaySound : MonoBehaviour {
 	public AudioClip sound;
 	// Use this for initialization
 	void Start () {
-		gameObject.AddComponent<AudioSource>();
+		if (source == null) {
+			gameObject.AddComponent<AudioSource>();
+		}
 		source.clip = sound;
 		source.playOnAwake = false;
 	}

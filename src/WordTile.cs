@@ -25,8 +25,8 @@ public class WordTile : MonoBehaviour {
         {
             EnableTile();
         }
-		// Captured last, so the layer set by Init(let, en, firstOrLast) becomes the one ResetLayer
-		// restores. It holds a layer index, not a bit mask.
+		// Init(let, en, firstOrLast) has already captured the layer that ResetLayer restores, so
+		// EnableTile above keeps it. It holds a layer index, not a bit mask.
 		defaultLayer = gameObject.layer;
     }
 
@@ -59,6 +59,7 @@ public class WordTile : MonoBehaviour {
 		if (firstOrLast) {
 			gameObject.layer = LayerMask.NameToLayer ("FirstOrLast");
 		}
+		defaultLayer = gameObject.layer;
 	}
 
 	public void CombineWith(GameObject obj) {

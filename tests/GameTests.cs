@@ -136,6 +136,8 @@ public class GameTests
         Assert.Contains("stars 3", Player.Screen());
         Assert.Contains("popup GoodJobMessage", Player.Screen());
         Assert.Contains("[sound] Complete", Debug.log);
+        Player.Click("GoodJobOK");
+        Assert.Contains("[ads] interstitial", Debug.log);
         Player.Load("GameScene");
         Assert.Equal(" 4 . . O . ", Row(4));
         Assert.DoesNotContain("popup", Player.Screen());

@@ -25,6 +25,11 @@ namespace UnityEngine
             return (T)(Object)PlayerLoop.Copy((GameObject)(Object)original, parent);
         }
 
+        /// <summary>Frees an asset's native memory; nothing here holds any, so there is nothing to do.</summary>
+        public static void Destroy(Object obj)
+        {
+        }
+
         public static T FindObjectOfType<T>()
         {
             return PlayerLoop.Objects(true).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
