@@ -88,13 +88,13 @@ public class Word : MonoBehaviour {
 
 	public void SetUnselectable(bool yes) {
 		if (yes) {
-			foreach (WordTile word in children) {
-				word.SetUnselectable ();
+			foreach (WordTile child in children) {
+				child.SetUnselectable ();
 			}
 		}
 		else {
-			foreach (WordTile word in children) {
-				word.ResetLayer ();
+			foreach (WordTile child in children) {
+				child.ResetLayer ();
 			}
 		}
 	}
@@ -170,11 +170,11 @@ public class Word : MonoBehaviour {
 			EnableAllTheTiles ();
 		}
 		else {
-			char[] ansChars = givenAnswer.ToCharArray ();
-			char[] givenChars = answer.ToCharArray ();
+			char[] givenChars = givenAnswer.ToCharArray ();
+			char[] ansChars = answer.ToCharArray ();
 			int pos = 0;
 			foreach (WordTile child in children) {
-				if (ansChars[pos] == givenChars [pos]) {
+				if (givenChars[pos] == ansChars [pos]) {
 					child.EnableTile ();
 				}
 				++pos;
