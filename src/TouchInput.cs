@@ -6,7 +6,7 @@ using UnityEngine;
 public class TouchInput : MonoBehaviour {
 
 	private Vector3 inputPosition;
-	private BoxCollider2D colliders;
+	private BoxCollider2D pointerCollider;
 
 	public Word selectedWord;
 	public bool down;
@@ -34,7 +34,7 @@ public class TouchInput : MonoBehaviour {
 	}
 
 	void Start () {
-		colliders = inputPointer.GetComponent<BoxCollider2D> ();
+		pointerCollider = inputPointer.GetComponent<BoxCollider2D> ();
 		words = GetComponentsInChildren<Word> ();
 		defaultScale = inputPointer.transform.localScale;
 	}
@@ -94,7 +94,7 @@ public class TouchInput : MonoBehaviour {
 			if (!down) {
 				inputPointer.transform.position = inputPosition;
 			}
-			colliders.enabled = true;
+			pointerCollider.enabled = true;
 			down = true;
 		}
 		else {
@@ -112,7 +112,7 @@ public class TouchInput : MonoBehaviour {
 			down = false;
 			inputPointer.transform.localScale = defaultScale;
 			moveToDirection = false;
-			colliders.enabled = false;
+			pointerCollider.enabled = false;
 		}
 	}
 }
