@@ -48,7 +48,7 @@ public class GameController : MonoBehaviour {
     private RewardBasedVideoAd rewardBasedVideo;
     private BannerView bannerView;
 
-    private int previousDifference;
+    private int previousWordCompleted;
     private bool normalState = true;
     private bool loadData = true;
 
@@ -294,7 +294,7 @@ public class GameController : MonoBehaviour {
 
     #endregion Buttons Functions
 
-    #region Banner
+    #region Game State
 
     /// <summary>
     /// Rating depends on how many words are left. With 0, 1 or 2 left, AddStar gets 3, 2 or 1. With
@@ -374,17 +374,17 @@ public class GameController : MonoBehaviour {
         // completed count equals half the words (integer division, so 11 words gives 5) and the
         // previous check was not already at half. The shown interstitial is destroyed and a new one
         // is requested afterwards.
-        if (words.Length >= 10 && wordCompleted == words.Length / 2 && previousDifference != words.Length / 2)
+        if (words.Length >= 10 && wordCompleted == words.Length / 2 && previousWordCompleted != words.Length / 2)
         {
             ShowInterstitial();
             interstitial.Destroy();
             RequestInterstitial();
         }
 
-        previousDifference = wordCompleted;
+        previousWordCompleted = wordCompleted;
     }
 
-    #endregion Banner
+    #endregion Game State
 
     #region Ad Functions
 
@@ -490,8 +490,7 @@ public class GameController : MonoBehaviour {
     /// </summary>
     private void LoadData()
     {
-        var stars = PlayerPrefs.GetInt("Group" + currentGroup + "Quiz" + currentQuiz + "Stars",0);
-        this.stars.SetStarsTo(stars);
+        stars.SetStarsTo(PlayerPrefs.GetInt("Group" + currentGroup + "Quiz" + currentQuiz + "Stars",0));
 
         var wordsState = PlayerPrefs.GetString("Group" + currentGroup + "Quiz" + currentQuiz + "Words", "");
 
@@ -502,10 +501,10 @@ public class GameController : MonoBehaviour {
 
             foreach (var w in words)
             {
-                var strTemp = wordsState.Substring(pivot, w.answer.Length);
+                var savedWord = wordsState.Substring(pivot, w.answer.Length);
                 pivot += w.answer.Length;
 
-                w.LoadWordState(strTemp);
+                w.LoadWordState(savedWord);
             }
         }
 
