@@ -24,7 +24,7 @@ public class GroupMenuScript : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        if (loadData == true)
+        if (loadData)
         {
             loadData = false;
             LoadData();
@@ -45,26 +45,23 @@ public class GroupMenuScript : MonoBehaviour
         for (var i = 0; i < listItems.Length; i++)
         {
             var gameGroupStars = 0;
-            var quizTemp = false;
+            var unlockNext = false;
 
             for (var j = 0; j < 9; j++)
             {
-                var starQuiz = 0;
-                starQuiz = PlayerPrefs.GetInt("Group" + i + "Quiz" + j + "Stars", 0);
-
-                gameGroupStars += starQuiz;
+                gameGroupStars += PlayerPrefs.GetInt("Group" + i + "Quiz" + j + "Stars", 0);
             }
 
-            listItems[i].setMedals((int)Mathf.Floor(gameGroupStars / 9));
+            listItems[i].setMedals(gameGroupStars / 9);
 
             // The next group unlocks with at least 18 stars in this group and at least one star on
             // its last quiz, index 8. Only 12 groups exist.
             if (gameGroupStars >= 18 && PlayerPrefs.GetInt("Group" + i + "Quiz" + 8 + "Stars", 0) > 0)
             {
-                quizTemp = true;
+                unlockNext = true;
             }
 
-            if (quizTemp && i + 1 < 12)
+            if (unlockNext && i + 1 < 12)
             {
                 listItems[i + 1].SetPlayOrLocked(false);
 
@@ -88,10 +85,7 @@ public class GroupMenuScript : MonoBehaviour
             var gameGroupStars = 0;
             for (var j = 0; j < 9; j++)
             {
-                var starQuiz = 0;
-                starQuiz = PlayerPrefs.GetInt("Group" + 11 + "Quiz" + j + "Stars", 0);
-
-                gameGroupStars += starQuiz;
+                gameGroupStars += PlayerPrefs.GetInt("Group" + 11 + "Quiz" + j + "Stars", 0);
             }
 
             if (gameGroupStars >= 18 && PlayerPrefs.GetInt("Group" + 11 + "Quiz" + 8 + "Stars", 0) > 0 && PlayerPrefs.GetInt("GameComplete", 0) == 0)
