@@ -47,7 +47,7 @@ public class AnswerScreenController : MonoBehaviour
 
         // The puzzle number shown is 1-based across groups of 9. For example, group 2, quiz 3
         // gives 2*9+3+1 = 22.
-        title.text = title.text + "" + (currentGroup * 9 + currentQuiz + 1);
+        title.text = title.text + (currentGroup * 9 + currentQuiz + 1);
 
         source.playOnAwake = false;
     }
@@ -190,7 +190,7 @@ public class AnswerScreenController : MonoBehaviour
 
             case 2:
                 answerButtons[letterNum].GetComponentInChildren<Text>().enabled = true;
-                answerButtons[letterNum].GetComponentInChildren<Text>().text = "" + letter;
+                answerButtons[letterNum].GetComponentInChildren<Text>().text = letter;
 
                 FixLetterPosition(answerButtons[letterNum].GetComponentInChildren<Text>(), letter.ToCharArray()[0]);
 
@@ -207,11 +207,11 @@ public class AnswerScreenController : MonoBehaviour
     {
         if (letter > 128)
         {
-            text.rectTransform.offsetMin = (new Vector2(0, 5.8f));
+            text.rectTransform.offsetMin = new Vector2(0, 5.8f);
         }
         else
         {
-            text.rectTransform.offsetMin = (new Vector2(0, 0));
+            text.rectTransform.offsetMin = new Vector2(0, 0);
         }
     }
 

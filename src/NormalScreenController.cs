@@ -12,7 +12,7 @@ public class NormalScreenController : MonoBehaviour {
 		int groupNumber = PlayerPrefs.GetInt ("CurrentGroup", 0);
 		// Each group holds 9 puzzles, so the title shows a 1-based number across all groups. For
 		// example, group 1 quiz 2 gives 1*9+2+1 = 12.
-		title.text = title.text + string.Empty + ((groupNumber * 9) + quizNumber + 1);
+		title.text = title.text + ((groupNumber * 9) + quizNumber + 1);
 	}
 	
 	// Update is called once per frame

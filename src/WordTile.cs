@@ -49,7 +49,7 @@ public class WordTile : MonoBehaviour {
 		text.text = letter;
 		sprite.color = pressed;
 		isEnabled = true;
-		gameObject.layer = (int)defaultLayer;
+		gameObject.layer = defaultLayer;
 	}
 
 	public void Init (string let, bool en, bool firstOrLast) {
